@@ -161,7 +161,7 @@ public class PersistenceSaveManagerXML : IGenericPersistenceSaveManager
                     GameManager.Status.Monsters[i].Parent2 = -1;
                 }
             }
-            for (int i = 0; i < GameManager.Status.MonstersExisted.Count - 1; i++)
+            for (int i = 0; i < GameManager.Status.MonstersExisted.Count; i++)
             {
                 if (GameManager.Status.MonstersExisted[i].Parent1 == GameManager.Status.MonstersExisted[i].Parent2)
                 {

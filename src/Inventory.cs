@@ -1,0 +1,6 @@
+using System.Collections.Generic;
+
+public class Inventory
+{
+    public List<Item> ItemList = new List<Item>();
+}

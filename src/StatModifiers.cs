@@ -1,0 +1,7 @@
+public enum StatModifiers
+{
+    Physique,
+    Stamina,
+    Intuition,
+    Swiftness
+}

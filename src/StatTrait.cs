@@ -1,0 +1,4 @@
+public class StatTrait : Trait
+{
+    public StatModifiers Modifier;
+}
