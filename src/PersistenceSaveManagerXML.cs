@@ -157,7 +157,7 @@ public class PersistenceSaveManagerXML : IGenericPersistenceSaveManager
                 if (GameManager.Status.Monsters[i].Parent1 == GameManager.Status.Monsters[i].Parent2)
                 {
                     try { GameManager.Status.Monsters[GameManager.Status.Monsters[i].Parent2].Lineage.DirectFamily.RemoveAt(i); } catch (ArgumentOutOfRangeException) { }
-                    try { GameManager.Status.Monsters[i].Lineage.DirectFamily.RemoveAt((int)GameManager.Status.Monsters[i].Parent2); } catch (ArgumentOutOfRangeException) { }
+                    try { GameManager.Status.Monsters[i].Lineage.DirectFamily.RemoveAt(GameManager.Status.Monsters[i].Parent2); } catch (ArgumentOutOfRangeException) { }
                     GameManager.Status.Monsters[i].Parent2 = -1;
                 }
             }
@@ -166,7 +166,7 @@ public class PersistenceSaveManagerXML : IGenericPersistenceSaveManager
                 if (GameManager.Status.MonstersExisted[i].Parent1 == GameManager.Status.MonstersExisted[i].Parent2)
                 {
                     try { GameManager.Status.MonstersExisted[GameManager.Status.MonstersExisted[i].Parent2].Lineage.DirectFamily.RemoveAt(i); } catch (ArgumentOutOfRangeException) { }
-                    try { GameManager.Status.MonstersExisted[i].Lineage.DirectFamily.RemoveAt((int)GameManager.Status.MonstersExisted[i].Parent2); } catch (ArgumentOutOfRangeException) { }
+                    try { GameManager.Status.MonstersExisted[i].Lineage.DirectFamily.RemoveAt(GameManager.Status.MonstersExisted[i].Parent2); } catch (ArgumentOutOfRangeException) { }
                     GameManager.Status.MonstersExisted[i].Parent2 = -1;
                 }
             }
